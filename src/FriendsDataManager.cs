@@ -53,7 +53,7 @@ public class FriendsDataManager : MonoBehaviour
         if (Social.localUser.authenticated)
         {
             var lb = PlayGamesPlatform.Instance.CreateLeaderboard();
-            lb.id = "LEADERBOARD_ID_PLACEHOLDER";
+            lb.id = "YOUR_LEADERBOARD_ID";
             lb.timeScope = TimeScope.AllTime;
             lb.userScope = UserScope.FriendsOnly;
             // Failure is only logged, so existing markers stay as they were.

@@ -35,7 +35,7 @@ public class ScoreMarker : MonoBehaviour
 		}
 	}
 
-	public void SetScoreData(string playerName, int score, Texture2D image)
+	public void SetScoreData(string playerName, int score, Texture2D image = null)
 	{
 		//first lets try a single instance
 		TMP_TextInfo textInfo = _text.GetTextInfo(string.Format("{0}\t{1}m\t", playerName, score));

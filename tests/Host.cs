@@ -1,0 +1,42 @@
+// Runs the example host in a fresh process with a command script, its own data folder and a seed,
+// as a player does, and returns what it printed. The game's singletons live for the whole process, as
+// in Unity, so every run gets its own.
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Host
+{
+    public static string NewDataFolder()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string Play(string commands, string data = null, int seed = 1)
+    {
+        var info = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+        info.ArgumentList.Add("--data");
+        info.ArgumentList.Add(data ?? NewDataFolder());
+        info.ArgumentList.Add("--seed");
+        info.ArgumentList.Add(seed.ToString());
+        using var process = Process.Start(info);
+        var error = process.StandardError.ReadToEndAsync();
+        process.StandardInput.Write(commands.Replace("; ", "\n") + "\n");
+        process.StandardInput.Close();
+        var output = process.StandardOutput.ReadToEnd();
+        Assert.True(process.WaitForExit(120000), "the game did not end");
+        return output + error.Result;
+    }
+}
