@@ -75,7 +75,7 @@ public static class Scene
         order.Add(soundManager);
 
         order.Add(Source("Game_Music", "game_music").AddComponent<PlayMusic>().gameObject);
-        order.Add(Source("FrontEnd_Music", "menu_music").AddComponent<MenuUIMusic>().gameObject);
+        order.Add(Source("FrontEnd_Music", "menu_music", true).AddComponent<MenuUIMusic>().gameObject);
         order.Add(Source("CoinSound", null));
         order.Add(Source("CarrotSound", null));
         order.Add(Source("WallBounce", null));
@@ -155,7 +155,9 @@ public static class Scene
 
         // ---- game manager, last: its Awake looks up everything above ----
         var game = Root("GameManager");
-        game.AddComponent<AudioSource>().clip = Clip("run_start");
+        var runStart = game.AddComponent<AudioSource>();
+        runStart.playOnAwake = false;
+        runStart.clip = Clip("run_start");
         var gm = game.AddComponent<GameManager>();
         gm.initialLevelTime = 15f;
         gm.scoreScale = 0.5f;
@@ -183,7 +185,7 @@ public static class Scene
         pc._gasEffect = Effect("GasEffect").transform;
         player.AddComponent<TubeBounceSound>().wallBounce = Clip("wall_bounce");
         player.AddComponent<LimitVelocity>().maxSpeed = 6f;
-        player.AddComponent<Boyancy>();
+        player.AddComponent<Boyancy>().depth = 1f;   // bobs once as the scene starts
 
         var bank = Child(player, "BankTrigger");
         var trigger = bank.AddComponent<CircleCollider2D>();
@@ -338,7 +340,9 @@ public static class Scene
         var trigger = sound.AddComponent<CircleCollider2D>();
         trigger.radius = 0.6f;
         trigger.isTrigger = true;
-        sound.AddComponent<AudioSource>().clip = Clip("rock_hit");
+        var rockHit = sound.AddComponent<AudioSource>();
+        rockHit.playOnAwake = false;
+        rockHit.clip = Clip("rock_hit");
         sound.AddComponent<RockSoundTrigger>();
         return rock;
     }
@@ -410,10 +414,11 @@ public static class Scene
         return go;
     }
 
-    static GameObject Source(string name, string clip)
+    static GameObject Source(string name, string clip, bool playOnAwake = false)
     {
         var go = Root(name);
         var source = go.AddComponent<AudioSource>();
+        source.playOnAwake = playOnAwake;
         if (clip != null) source.clip = Clip(clip);
         return go;
     }

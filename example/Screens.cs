@@ -153,6 +153,7 @@ public static class Screens
     {
         var go = Root("CharacterSelectScreen", false, out CharacterSelectScreen s);
         var audio = go.AddComponent<AudioSource>();
+        audio.playOnAwake = false;
         audio.clip = Asset<AudioClip>("ui_select");
         s._characterList = List(go, "CharacterList");
         s._tubeList = List(go, "TubeList");
@@ -200,7 +201,15 @@ public static class Screens
     {
         var go = Root("GameOverScreen", false, out GameOverScreen s);
         s.rewardedAdButton = Ribbon(go, "WatchAd", s, "ButtonPressedWatchAd");
-        s.adReward = Tmp(s.rewardedAdButton, "Reward", "FREE COINS");
+        var offer = Tmp(s.rewardedAdButton, "Offer", "FREE COINS").gameObject;
+        s.adReward = Tmp(s.rewardedAdButton, "Reward", "", false);
+        // Its clips: the reveal shows the offer, the collected reward swaps it for the amount earned.
+        var swap = s.rewardedAdButton.AddComponent<ClipActivation>();
+        swap._show = new[] { s.adReward.gameObject };
+        swap._hide = new[] { offer };
+        var adAnimator = s.rewardedAdButton.GetComponent<Animator>();
+        adAnimator.AddClipEvent("Reveal", "HideObjects", 0f);
+        adAnimator.AddClipEvent("RewardCollected", "ShowObjects", 0f);
         s.rateUsButton = Ribbon(go, "RateUs", s, "ButtonPressedRateUsNow");
         s.giftButton = Ribbon(go, "FreeGift", s, "ButtonPressedFreeGift");
         s.nextGiftButton = Ribbon(go, "NextGift", null, null);
@@ -333,7 +342,7 @@ public static class Screens
 
     // ---- typed commands ----
 
-    static readonly string[] Parameters = { "StartScreen", "StartLevel", "EndLevel" };
+    static readonly string[] HudStates = { "StartScreen", "StartLevel", "EndLevel" };
 
     // The loaded screens (children of the interface manager) that are shown: active, canvas enabled.
     static List<GameObject> Shown()
@@ -349,11 +358,14 @@ public static class Screens
         return shown;
     }
 
-    // The screens a touch reaches: an opened screen (one the interface manager tracks: a menu, a popup) covers
-    // everything below it, so only the newest shown one; with none open, the standing screens (HUD, main menu).
+    // The screens a touch reaches: none while the transition's background covers the game; an opened screen (one
+    // the interface manager tracks: a menu, a popup) covers everything below it, so only the newest shown one; with
+    // none open, the standing screens (HUD, main menu).
     static List<GameObject> Touchable()
     {
         var shown = Shown();
+        if (shown.Any(g => g.GetComponent<TransitionScreen>() is TransitionScreen t && t.backgroundAnimator.GetBool("backgroundVisible")))
+            return new List<GameObject>();
         var uim = UserInterfaceManager.Instance;
         var open = uim ? Inspector.Get<List<GameObject>>(uim, "_activeScreens") : null;
         var top = open?.LastOrDefault(shown.Contains);
@@ -396,7 +408,7 @@ public static class Screens
             else if (go.GetComponent<HudScreen>() && animator)
             {
                 // The HUD's animator shows its parts by state: the last of its state triggers.
-                var state = animator.Triggers.LastOrDefault(Parameters.Contains);
+                var state = animator.Triggers.LastOrDefault(HudStates.Contains);
                 if (state != null) name += ":" + state;
             }
             if (!touchable.Contains(go) && !transition) name += ", covered";
@@ -458,18 +470,26 @@ public static class Screens
         if (!screen || !Touchable().Contains(screen.gameObject)) return false;
         var rect = list == "characters" ? screen._characterList : list == "tubes" ? screen._tubeList : null;
         if (!rect || !rect.gameObject.activeInHierarchy || Blocked(rect.transform)) return false;
+        if (page < 0 || page >= rect.content.childCount) return false;
         rect.GetComponent<ScrollSnap>().ChangePage(page);
         return true;
     }
 }
 
-// Stands in for an animation clip's object-activation curves: on its clip event it shows the listed objects.
+// Stands in for animation clips' object-activation curves: clip events (Animator.AddClipEvent) on its object
+// show the _show objects and hide the _hide ones, or the reverse.
 public class ClipActivation : MonoBehaviour
 {
-    public GameObject[] _show;
+    public GameObject[] _show = new GameObject[0];
+    public GameObject[] _hide = new GameObject[0];
 
-    void ShowObjects()
+    void ShowObjects() { Set(true); }
+
+    void HideObjects() { Set(false); }
+
+    void Set(bool shown)
     {
-        foreach (var go in _show) go.SetActive(true);
+        foreach (var go in _show) go.SetActive(shown);
+        foreach (var go in _hide) go.SetActive(!shown);
     }
 }

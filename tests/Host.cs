@@ -39,4 +39,17 @@ static class Host
         Assert.True(process.WaitForExit(120000), "the game did not end");
         return output + error.Result;
     }
+
+    // What the game printed in answer to the n-th run of a command, up to the next command.
+    public static string After(string output, string command, int n = 1)
+    {
+        int at = -1;
+        for (int i = 0; i < n; i++)
+        {
+            at = output.IndexOf("> " + command + "\n", at + 1);
+            Assert.True(at >= 0, "no command " + command);
+        }
+        int end = output.IndexOf("\n> ", at + 1);
+        return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
+    }
 }

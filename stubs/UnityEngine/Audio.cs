@@ -10,9 +10,15 @@ namespace UnityEngine
         [field: SerializeField] public AudioClip clip { get; set; }
         [field: SerializeField] public float volume { get; set; } = 1f;
         [field: SerializeField] public float pitch { get; set; } = 1f;
+        [field: SerializeField] public bool playOnAwake { get; set; } = true;
 
         // From Play until Stop (clips have no length here).
         [field: NonSerialized] public bool isPlaying { get; private set; }
+
+        private void OnEnable()
+        {
+            if (playOnAwake) Play();
+        }
 
         // Restarts the source's clip.
         public void Play()

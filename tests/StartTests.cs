@@ -1,0 +1,39 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void StartBuildsTheCourseAndShowsSavedTotalsAndSignsInAgain()
+    {
+        var data = Host.NewDataFolder();
+        EngineHost.DataFolder = data;
+        PlayerPrefs.SetInt("Coins", 7);
+        PlayerPrefs.SetInt("LongestPaddle", 42);
+        PlayerPrefs.SetInt("UserSignedIn", 1);
+        PlayerPrefs.Save();
+
+        var output = Host.Play("quit", data);
+
+        Assert.Contains("signin: signed in as", output);
+        Assert.Contains("sound: menu_music", output);
+        var ready = output.Substring(output.IndexOf("ready"));
+        Assert.Contains("[MainMenuScreen] buttons: Start, Characters", ready);
+        Assert.Contains("[HudScreen:StartScreen] 0:15 | 0m | TOP 42m | 7 <sprite=5>", ready);
+        Assert.Contains("state: MainMenu", ready);
+        Assert.Contains("panda=(0.00,-26.00)", ready);
+        Assert.DoesNotContain("error", output);
+    }
+
+    [Fact]
+    public void EscapePressesTheNewestBackButtonElsePausesOrQuits()
+    {
+        var output = Host.Play("click Characters; key Escape; click Start; key Escape; wait 1");
+        Assert.Contains("[CharacterSelectScreen]", Host.After(output, "click Characters"));
+        Assert.DoesNotContain("[CharacterSelectScreen]", Host.After(output, "key Escape"));
+        Assert.Contains("state: MainMenu", Host.After(output, "key Escape"));
+        Assert.Contains("state: Paused", Host.After(output, "key Escape", 2));
+
+        Assert.Contains("\nquit", Host.After(Host.Play("key Escape; wait 1"), "key Escape"));
+    }
+}
