@@ -374,6 +374,7 @@ public static class Scene
         var sm = marker.AddComponent<ScoreMarker>();
         sm._text = Child(marker, "Text").AddComponent<TextMeshPro>();
         sm._text2 = Child(marker, "Text2").AddComponent<TextMeshPro>();
+        sm._text.fontSize = sm._text2.fontSize = 8f;   // 0.8 units an em: the entry repeats to fill 40 units
         sm._image = Child(marker, "Line").AddComponent<SpriteRenderer>();
         sm._image.sprite = Sprite("marker_line");
         return sm;

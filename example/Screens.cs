@@ -125,6 +125,7 @@ public static class Screens
         var go = Root("HudScreen", true, out HudScreen s);
         go.AddComponent<Animator>();
         s.timerText = Tmp(go, "Timer", "0:15");
+        s.timerText.transform.localPosition = new Vector3(540f, 1800f, 0f); // top centre, where carrots fly
         s.timerText.gameObject.AddComponent<Animator>();
         s.timerBonusText = Tmp(go, "TimerBonus");
         s.timerBonusText.gameObject.AddComponent<Animator>();

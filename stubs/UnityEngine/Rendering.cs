@@ -34,7 +34,7 @@ namespace UnityEngine
         }
 
         // Enabled, on an active object, and overlapping the main camera's view. The renderer covers its text's
-        // measured size (left-aligned) when its object has TextMesh Pro text, else one unit around its position.
+        // measured size (centred on its position) when its object has TextMesh Pro text, else one unit around it.
         public bool isVisible
         {
             get
@@ -45,7 +45,7 @@ namespace UnityEngine
                 var tmp = GetComponent<TMPro.TMP_Text>();
                 Vector2 size = tmp != null ? tmp.TextSize() : Vector2.one;
                 float w = size.x * Mathf.Abs(scale.x), h = size.y * Mathf.Abs(scale.y);
-                float left = tmp != null ? p.x : p.x - w * 0.5f;
+                float left = p.x - w * 0.5f;
                 Vector3 a = cam.WorldToScreenPoint(new Vector3(left, p.y - h * 0.5f, p.z));
                 Vector3 b = cam.WorldToScreenPoint(new Vector3(left + w, p.y + h * 0.5f, p.z));
                 return a.z >= cam.nearClipPlane && a.z <= cam.farClipPlane
