@@ -38,7 +38,7 @@ public class GiftManager : MonoBehaviour
         for (int i = 0; i < _giftProbs.Length; i++)
         {
             sum += _giftProbs[i];
-            if (rn <= sum) return _giftValue[i];
+            if (rn < sum) return _giftValue[i];
         }
         return _giftValue[_giftValue.Length - 1];
     }

@@ -87,7 +87,7 @@ public class AfterRunRuleTests
     [Fact]
     public void OnlyAFinishedAdPaysAndAWatchedAdIsOfferedAgainAtOnce()
     {
-        InProcess.Load(1, Prefs(FiveUnlocked));
+        InProcess.Load(1, Prefs(FiveUnlocked.Append(("rateus", 1)).ToArray()));
         var gm = GameManager.Instance;
         var screen = EndRun();
         try
@@ -172,7 +172,7 @@ public class AfterRunRuleTests
         var odds = new Dictionary<int, int> { [520] = 1, [210] = 1, [120] = 3, [85] = 5, [70] = 20, [60] = 20, [50] = 25, [40] = 25 };
         Assert.Equal(odds.Keys.OrderBy(k => k), counts.Keys.OrderBy(k => k));
         foreach (var (amount, percent) in odds)
-            Assert.InRange(counts[amount], 20 * percent - 6 * Math.Sqrt(20 * percent), 20 * percent + 6 * Math.Sqrt(20 * percent));
+            Assert.InRange(counts[amount], 20 * percent - 3 * Math.Sqrt(20 * percent), 20 * percent + 3 * Math.Sqrt(20 * percent));
     }
 
     static List<Prize> Dips(int count)
