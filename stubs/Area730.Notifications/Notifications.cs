@@ -1,5 +1,4 @@
 // Stand-in for Area730.Notifications (Android local notifications): scheduled reminders are kept in a list and printed.
-// Test hook (read only): AndroidNotifications.Scheduled, the reminders now waiting, in scheduling order.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -34,7 +33,6 @@ namespace Area730.Notifications
     public static class AndroidNotifications
     {
         private static readonly List<Notification> List = new List<Notification>();
-        public static IReadOnlyList<Notification> Scheduled { get { return List; } }
 
         /// <summary>A reminder with the same id replaces the earlier one, as on the device.</summary>
         public static void scheduleNotification(Notification notification)

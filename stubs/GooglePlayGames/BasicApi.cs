@@ -16,8 +16,6 @@ namespace GooglePlayGames.BasicApi
 
     public class Achievement
     {
-        public string Id { get; set; }
         public int CurrentSteps { get; set; }
-        public bool IsUnlocked { get; set; }
     }
 }

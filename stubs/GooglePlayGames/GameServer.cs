@@ -1,6 +1,6 @@
 // Stand-in for the Google Play Games servers: the player, leaderboards, friends, achievements and saved games, kept in gpgs.json in the data folder.
 // Test hooks (only tests call these): PlayGamesStandIn.AddFriend(string id, string userName, string leaderboardId = null, long score = 0),
-// PlayGamesStandIn.SetPlayerName(string userName), PlayGamesStandIn.FilePath.
+// PlayGamesStandIn.FilePath.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -93,12 +93,6 @@ namespace GooglePlayGames
                 }
                 return 0;
             });
-        }
-
-        /// <summary>Test hook: the local player's name (the file's setting; "Player" by default).</summary>
-        public static void SetPlayerName(string userName)
-        {
-            Update(s => { s.player.userName = userName; return 0; });
         }
     }
 }

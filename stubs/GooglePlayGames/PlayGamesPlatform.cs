@@ -92,7 +92,7 @@ namespace GooglePlayGames
             if (!SignedIn) return null;
             PlayGamesStandIn.AchievementState a;
             if (!PlayGamesStandIn.Load().achievements.TryGetValue(achievementId, out a)) return null;
-            return new Achievement { Id = achievementId, CurrentSteps = a.currentSteps, IsUnlocked = a.completed };
+            return new Achievement { CurrentSteps = a.currentSteps };
         }
 
         public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
@@ -187,10 +187,8 @@ namespace GooglePlayGames
 
     internal class PlayGamesScore : IScore
     {
-        public string leaderboardID { get; set; }
         public string userID { get; set; }
         public long value { get; set; }
-        public int rank { get; set; }
     }
 
     internal class PlayGamesLeaderboard : ILeaderboard
@@ -202,7 +200,7 @@ namespace GooglePlayGames
         public TimeScope timeScope { get; set; } // kept; the server keeps no dates, so every scope is all-time
         public IScore[] scores { get; private set; }
 
-        /// <summary>Fills scores, best first, ranked among the scope's entries (equal values share a rank).</summary>
+        /// <summary>Fills scores with the scope's entries, best first.</summary>
         public void LoadScores(Action<bool> callback)
         {
             bool ok = _platform.SignedIn && !string.IsNullOrEmpty(id);
@@ -213,11 +211,7 @@ namespace GooglePlayGames
                 if (!s.leaderboards.TryGetValue(id, out board)) board = new List<PlayGamesStandIn.ScoreEntry>();
                 var inScope = board.Where(e => userScope == UserScope.Global || PlayGamesStandIn.FindProfile(s, e.userId) != null)
                     .OrderByDescending(e => e.value).ToList();
-                scores = inScope.Select(e => (IScore)new PlayGamesScore
-                {
-                    leaderboardID = id, userID = e.userId, value = e.value,
-                    rank = 1 + inScope.Count(o => o.value > e.value)
-                }).ToArray();
+                scores = inScope.Select(e => (IScore)new PlayGamesScore { userID = e.userId, value = e.value }).ToArray();
             }
             if (callback != null) callback(ok);
         }

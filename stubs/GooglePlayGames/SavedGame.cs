@@ -1,17 +1,15 @@
 // Stand-in for GooglePlayGames.BasicApi.SavedGame: named cloud saves whose bytes the game-server stand-in keeps (gpgs.json, base64).
 using System;
-using GooglePlayGames.BasicApi;
 using UnityEngine;
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
-    public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
-    public enum DataSource { ReadCacheOrNetwork, ReadNetworkOnly }
-    public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged }
+    public enum SavedGameRequestStatus { Success = 1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
+    public enum DataSource { ReadCacheOrNetwork }
+    public enum ConflictResolutionStrategy { UseUnmerged }
 
     public interface ISavedGameMetadata
     {
-        bool IsOpen { get; }
         string Filename { get; }
     }
 

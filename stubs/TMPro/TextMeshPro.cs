@@ -1,7 +1,6 @@
 // Stand-in for TextMesh Pro (TMPro): text state, TMP-style SetText formatting, and text measuring from a plain per-character width.
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,8 +14,6 @@ namespace TMPro
 
         public string text { get => m_text; set => m_text = value ?? ""; }
         public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-
-        public void SetText(string sourceText) => text = sourceText;
 
         // TMP patterns: {n} shows the value as it is ("10.75"), {n:fmt} with a numeric format ("{1:00}" gives "11").
         public void SetText(string format, float arg0, float arg1 = 0f, float arg2 = 0f)
@@ -37,9 +34,8 @@ namespace TMPro
         public TMP_TextInfo GetTextInfo(string text)
         {
             var info = new TMP_TextInfo();
-            var chars = new List<TMP_CharacterInfo>();
             var lines = new List<TMP_LineInfo>();
-            var line = new TMP_LineInfo { firstCharacterIndex = 0 };
+            var line = new TMP_LineInfo();
             float x = 0f, em = EmSize;
             foreach (Match m in Regex.Matches(text ?? "", @"<sprite[^>]*>|<[^>]*>|[\s\S]"))
             {
@@ -47,19 +43,15 @@ namespace TMPro
                 if (s == "\n")
                 {
                     line.lineLength = x; lines.Add(line);
-                    line = new TMP_LineInfo { firstCharacterIndex = chars.Count };
+                    line = new TMP_LineInfo();
                     x = 0f;
                     continue;
                 }
                 if (s.Length > 1 && !s.StartsWith("<sprite")) continue;
                 float advance = s.Length > 1 ? em : s == "\t" ? 2f * em : 0.5f * em;
-                chars.Add(new TMP_CharacterInfo { character = s.Length > 1 ? '\u25a1' : s[0], origin = x, xAdvance = x + advance, lineNumber = lines.Count });
                 x += advance;
-                line.characterCount++;
             }
             line.lineLength = x; lines.Add(line);
-            info.characterCount = chars.Count;
-            info.characterInfo = chars.ToArray();
             info.lineCount = lines.Count;
             info.lineInfo = lines.ToArray();
             return info;
@@ -94,24 +86,12 @@ namespace TMPro
 
     public class TMP_TextInfo
     {
-        public int characterCount;
         public int lineCount;
-        public TMP_CharacterInfo[] characterInfo;
         public TMP_LineInfo[] lineInfo;
     }
 
     public struct TMP_LineInfo
     {
-        public int characterCount;
-        public int firstCharacterIndex;
         public float lineLength;
-    }
-
-    public struct TMP_CharacterInfo
-    {
-        public char character;
-        public int lineNumber;
-        public float origin;
-        public float xAdvance;
     }
 }

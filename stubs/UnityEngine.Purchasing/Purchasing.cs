@@ -7,10 +7,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum ProductType { NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
     public interface IPurchasingModule { }
     public interface IStoreConfiguration { }
@@ -41,15 +41,13 @@ namespace UnityEngine.Purchasing
     {
         private class GooglePlayConfiguration : IGooglePlayConfiguration
         {
-            public string PublicKey; // kept; the stand-in checks no receipts
-            public void SetPublicKey(string key) { PublicKey = key; }
+            public void SetPublicKey(string key) { } // the stand-in checks no receipts
         }
 
         private readonly GooglePlayConfiguration _googlePlay = new GooglePlayConfiguration();
         internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
-        public IPurchasingModule Module { get; private set; }
 
-        private ConfigurationBuilder(IPurchasingModule module) { Module = module; }
+        private ConfigurationBuilder(IPurchasingModule module) { }
         public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(module); }
 
         public T Configure<T>() where T : IStoreConfiguration
@@ -67,9 +65,8 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public ProductDefinition(string id, ProductType type) { this.id = id; }
         public string id { get; private set; }
-        public ProductType type { get; private set; }
     }
 
     public class ProductMetadata
@@ -92,7 +89,6 @@ namespace UnityEngine.Purchasing
     {
         private readonly Product[] _products;
         internal ProductCollection(Product[] products) { _products = products; }
-        public Product[] all { get { return _products; } }
         public Product WithID(string id) { return _products.FirstOrDefault(p => p.definition.id == id); }
     }
 

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum TimeScope { Today, Week, AllTime }
+    public enum TimeScope { AllTime }
     public enum UserScope { Global, FriendsOnly }
 
     public interface IUserProfile
@@ -20,10 +20,8 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        string leaderboardID { get; }
         string userID { get; }
         long value { get; }
-        int rank { get; }
     }
 
     public interface ILeaderboard

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.UI.Extensions.ScrollSnap: a horizontal list that shows one item (a child of its ScrollRect's content) a page.
-using UnityEngine;
 
 namespace UnityEngine.UI.Extensions
 {
@@ -25,8 +24,6 @@ namespace UnityEngine.UI.Extensions
                 return new Vector2(size.x > 0f ? size.x : Screen.width, size.y);
             }
         }
-
-        public int CurrentPage() => _page;
 
         // Moves to the page (kept within the items) and raises onPageChange with it; the move is immediate either way.
         public void ChangePage(int page, bool smooth = true)

@@ -6,7 +6,6 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : MonoBehaviour
     {
-        [field: SerializeField] public Color color { get; set; } = Color.white;
     }
 
     public class Text : Graphic

@@ -20,10 +20,8 @@ namespace UnityEngine
 
         // Run-time state: a copy starts afresh.
         [NonSerialized] private readonly List<string> _triggers = new List<string>();
-        [NonSerialized] private readonly HashSet<string> _pending = new HashSet<string>();
         [NonSerialized] private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
         [NonSerialized] private int _run;   // counts disables; clips started before a disable do not finish
-        [NonSerialized] private string _state;
 
         // Host hook. parameter names a trigger (sent after each SetTrigger), a bool (sent when it turns true;
         // "!name" when it turns false), a state (sent after CrossFade to it), or null (sent after each enable).
@@ -35,12 +33,6 @@ namespace UnityEngine
         // Every trigger set while the animator ran, in order.
         public IReadOnlyList<string> Triggers => _triggers;
 
-        // Whether the trigger is set and not reset since (no state machine consumes triggers here).
-        public bool Triggered(string name) => _pending.Contains(name);
-
-        // The state last cross-faded to, if any.
-        public string State => _state;
-
         private bool Running => enabled && gameObject.activeInHierarchy;
 
         // As in Unity, an animator that is not running ignores parameters.
@@ -48,11 +40,10 @@ namespace UnityEngine
         {
             if (!Running) return;
             _triggers.Add(name);
-            _pending.Add(name);
             StartClips(name);
         }
 
-        public void ResetTrigger(string name) => _pending.Remove(name);
+        public void ResetTrigger(string name) { }
 
         public void SetBool(string name, bool value)
         {
@@ -66,7 +57,6 @@ namespace UnityEngine
         public void CrossFade(string stateName, float normalizedTransitionDuration)
         {
             if (!Running) return;
-            _state = stateName;
             StartClips(stateName);
         }
 
@@ -76,9 +66,7 @@ namespace UnityEngine
         private void OnDisable()
         {
             _run++;
-            _pending.Clear();
             _bools.Clear();
-            _state = null;
         }
 
         private void StartClips(string parameter)

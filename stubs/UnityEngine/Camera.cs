@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Camera, Screen and RectTransformUtility: projection math over the host's screen size, nothing drawn.
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine

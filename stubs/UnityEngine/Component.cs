@@ -14,20 +14,13 @@ namespace UnityEngine
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject.transform; } }
         public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 
         public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -44,8 +37,6 @@ namespace UnityEngine
                 EngineHost.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -61,11 +52,7 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, routine); }
-
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
+        public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
     }
 
     public class ScriptableObject : Object

@@ -21,7 +21,5 @@ namespace UnityEngine
         internal bool Done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { Owner = owner; Routine = routine; }
-
-        internal void Stop() { Done = true; }
     }
 }

@@ -208,7 +208,7 @@ namespace UnityEngine
                     c._onEnableSent = false;
                     InvokeMessage(c, "OnDisable");
                 }
-                StopCoroutines(c, null);
+                StopCoroutines(c);
             }
             foreach (var child in go.transform.Children.ToArray()) SleepTree(child.gameObject);
         }
@@ -275,10 +275,10 @@ namespace UnityEngine
             s_coroutines.RemoveAll(co => co.Done);
         }
 
-        internal static void StopCoroutines(Component owner, IEnumerator routine)
+        internal static void StopCoroutines(Component owner)
         {
             foreach (var co in s_coroutines)
-                if (co.Owner == owner && (routine == null || co.Routine == routine)) co.Done = true;
+                if (co.Owner == owner) co.Done = true;
         }
 
         static void RunScheduled()
@@ -341,7 +341,7 @@ namespace UnityEngine
         static void DestroyComponent(Component c)
         {
             if (c._destroyed) return;
-            StopCoroutines(c, null);
+            StopCoroutines(c);
             if (c._awoken) InvokeMessage(c, "OnDestroy");
             c._destroyed = true;
             s_awakeOrder.Remove(c);

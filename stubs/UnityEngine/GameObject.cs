@@ -1,18 +1,14 @@
-// Stand-in for UnityEngine.GameObject and SendMessageOptions: components, activation, tags, Find and SendMessage.
+// Stand-in for UnityEngine.GameObject: components, activation, tags, Find and SendMessage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> ComponentList = new List<Component>();
         bool _activeSelf = true;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, typeof(Transform)) { }
 
@@ -65,8 +61,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (required != null && GetComponent(required) == null) AddComponent(required);
+                if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             if (c is Transform t)
             {
@@ -121,18 +116,12 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName)
         {
             bool received = false;
             foreach (var c in ComponentList.ToArray())
-                if (!c._destroyed) received |= EngineHost.InvokeMessage(c, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
+                if (!c._destroyed) received |= EngineHost.InvokeMessage(c, methodName, null);
+            if (!received)
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
         }
 

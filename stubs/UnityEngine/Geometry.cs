@@ -39,14 +39,8 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
         public Vector3 center { get; set; }
         public Vector3 extents { get; set; }
-        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-
-        public bool Contains(Vector3 p) =>
-            p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-        public bool Intersects(Bounds b) =>
-            min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
         public override string ToString() => $"Center: {center}, Extents: {extents}";
     }
 
@@ -68,13 +62,10 @@ namespace UnityEngine
     public class AnimationCurve
     {
         private Keyframe[] _keys;
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public Keyframe[] keys
+        public AnimationCurve(params Keyframe[] keys)
         {
-            get => (Keyframe[])_keys.Clone();
-            set { _keys = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time)); }
+            _keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone(); Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time));
         }
-        public int length => _keys.Length;
 
         public float Evaluate(float time)
         {

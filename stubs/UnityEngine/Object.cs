@@ -43,8 +43,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
 
-        public static Object Instantiate(Object original) { return Cloner.Clone(original); }
-
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
         public static Object FindObjectOfType(Type type) { return FindAll(type).FirstOrDefault(); }

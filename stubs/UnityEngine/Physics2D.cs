@@ -21,8 +21,6 @@ namespace UnityEngine
             ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["Water"] = 4, ["UI"] = 5, ["RiverBank"] = 8,
         };
         public static int NameToLayer(string layerName) => layerName != null && Layers.TryGetValue(layerName, out int l) ? l : -1;
-        public static int GetMask(params string[] layerNames) =>
-            layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 
     // A body moves only while not kinematic: forces and gravity change its velocity, velocity its transform.
@@ -230,30 +228,20 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }   // points from the other collider toward this one
     }
 
     // What one object learns about a new contact: the other collider and where they touch.
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public ContactPoint2D[] contacts { get; internal set; }
     }
 
     public struct RaycastHit2D
     {
-        public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
-        public float fraction { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -299,8 +287,7 @@ namespace UnityEngine
                         bestT = t;
                         best = new RaycastHit2D
                         {
-                            collider = c, point = at - n * shape.Distance(at), normal = n, distance = t,
-                            fraction = distance > 0f && !float.IsInfinity(distance) ? t / distance : 0f,
+                            point = at - n * shape.Distance(at), normal = n, distance = t,
                         };
                         break;
                     }
@@ -358,15 +345,13 @@ namespace UnityEngine
                 else
                 {
                     Vector2 point = e.sa.ContactPoint(e.sb);
-                    Vector2 n = (e.sa.Center - e.sb.Center).normalized;
-                    if (n == Vector2.zero) n = Vector2.up;
                     Send(e.a, "OnCollisionEnter2D", new Collision2D
                     {
-                        collider = e.b, otherCollider = e.a, contacts = new[] { new ContactPoint2D { point = point, normal = n } },
+                        collider = e.b, contacts = new[] { new ContactPoint2D { point = point } },
                     });
                     Send(e.b, "OnCollisionEnter2D", new Collision2D
                     {
-                        collider = e.a, otherCollider = e.b, contacts = new[] { new ContactPoint2D { point = point, normal = -n } },
+                        collider = e.a, contacts = new[] { new ContactPoint2D { point = point } },
                     });
                 }
             }

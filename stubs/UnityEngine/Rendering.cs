@@ -100,8 +100,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
-
         // A PNG of the texture's size; nothing is drawn, so every pixel is transparent black.
         public byte[] EncodeToPNG()
         {
@@ -165,9 +163,7 @@ namespace UnityEngine
         [Serializable]
         public struct Burst
         {
-            public float time;
-            public short count;
-            public Burst(float _time, short _count) { time = _time; count = _count; }
+            public Burst(float _time, short _count) { }
         }
 
         public struct MainModule
@@ -175,7 +171,6 @@ namespace UnityEngine
             private readonly ParticleSystem _s;
             internal MainModule(ParticleSystem s) { _s = s; }
             public float duration { get => _s.m_Duration; set => _s.m_Duration = value; }
-            public bool loop { get => _s.m_Loop; set => _s.m_Loop = value; }
         }
 
         public struct ShapeModule
@@ -225,8 +220,6 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        [field: SerializeField] public float alpha { get; set; } = 1f;
-        [field: SerializeField] public bool interactable { get; set; } = true;
         [field: SerializeField] public bool blocksRaycasts { get; set; } = true;
     }
 }

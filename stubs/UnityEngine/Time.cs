@@ -10,16 +10,13 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         // Inside FixedUpdate, deltaTime is the fixed step (as in Unity).
         public static float deltaTime { get { return s_inFixedStep ? fixedDeltaTime : s_deltaTime; } }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get { return (float)s_time; } }
-        public static float unscaledTime { get { return (float)s_unscaledTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             s_deltaTime = dt * timeScale;
             s_time += s_deltaTime;
             s_unscaledTime += dt;
