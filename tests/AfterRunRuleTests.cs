@@ -10,15 +10,6 @@ using Xunit;
 // The rules the after-run jobs rest on, played in-process where a test's own call stands in for the outside world.
 public class AfterRunRuleTests
 {
-    static string Prefs(params (string key, int value)[] prefs)
-    {
-        var data = Host.NewDataFolder();
-        EngineHost.DataFolder = data;
-        foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
-        PlayerPrefs.Save();
-        return data;
-    }
-
     static readonly (string, int)[] FiveUnlocked = { ("Red Panda", 1), ("Koala", 1), ("Stripy Tube", 1) };
 
     static GameOverScreen EndRun()
@@ -51,21 +42,21 @@ public class AfterRunRuleTests
     [Fact]
     public void EachDeclinedAdWidensTheGapByOneEndScreenUpToFive()
     {
-        InProcess.Load(1, Prefs(FiveUnlocked.Append(("rateus", 1)).ToArray()));
+        InProcess.Load(1, Host.Prefs(FiveUnlocked.Append(("rateus", 1)).ToArray()));
         Assert.Equal("A-A--A---A----A-----A-----A", Offers(27));
     }
 
     [Fact]
     public void FirstTimePlayOffersNeitherAdNorRateUs()
     {
-        InProcess.Load(1, Prefs(("Stripy Tube", 1)));
+        InProcess.Load(1, Host.Prefs(("Stripy Tube", 1)));
         Assert.Equal("---", Offers(3));
     }
 
     [Fact]
     public void RateUsReturnsEveryFifthEndScreenUntilPressedAndAnAdNotReadyIsTriedNextTime()
     {
-        InProcess.Load(1, Prefs(FiveUnlocked));
+        InProcess.Load(1, Host.Prefs(FiveUnlocked));
         try
         {
             Advertisement.TestReady = false;
@@ -87,7 +78,7 @@ public class AfterRunRuleTests
     [Fact]
     public void OnlyAFinishedAdPaysAndAWatchedAdIsOfferedAgainAtOnce()
     {
-        InProcess.Load(1, Prefs(FiveUnlocked.Append(("rateus", 1)).ToArray()));
+        InProcess.Load(1, Host.Prefs(FiveUnlocked.Append(("rateus", 1)).ToArray()));
         var gm = GameManager.Instance;
         var screen = EndRun();
         try
@@ -124,7 +115,7 @@ public class AfterRunRuleTests
     [Fact]
     public void LaterAdRewardsAreTwentyThirtyOrFortyBySixThreeOneOdds()
     {
-        InProcess.Load(1, Prefs(("HasWatchedAd", 1)));
+        InProcess.Load(1, Host.Prefs(("HasWatchedAd", 1)));
         var screen = InProcess.Find<GameOverScreen>();
         var reward = typeof(GameOverScreen).GetMethod("CalculateCoinReward", BindingFlags.Instance | BindingFlags.NonPublic);
         var counts = Enumerable.Range(0, 2000).Select(_ => (int)reward.Invoke(screen, null))
@@ -186,7 +177,7 @@ public class AfterRunRuleTests
     {
         foreach (int seed in new[] { 1, 2, 3 })
         {
-            InProcess.Load(seed, Prefs(("Red Panda", 1), ("Coins", 100)));
+            InProcess.Load(seed, Host.Prefs(("Red Panda", 1), ("Coins", 100)));
             var prize = Dips(1)[0];
             Assert.Equal(("Koala", true, 0), (prize.name, prize.isNew, prize.type));
             Assert.Equal(0, GameManager.Instance.coin);
@@ -197,7 +188,7 @@ public class AfterRunRuleTests
     [Fact]
     public void LaterDipsDrawAnyWinnableItemRepeatsIncluded()
     {
-        InProcess.Load(1, Prefs(FiveUnlocked.Append(("Coins", 2000)).ToArray()));
+        InProcess.Load(1, Host.Prefs(FiveUnlocked.Append(("Coins", 2000)).ToArray()));
         var prizes = Dips(20);
         var winnable = new[] { "Red Panda", "Koala", "Stripy Tube", "Donut Tube" };
         Assert.All(prizes, p => Assert.Contains(p.name, winnable));

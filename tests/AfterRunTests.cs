@@ -8,16 +8,6 @@ public class AfterRunTests
 {
     const string EndRun = "click Start; key D; wait 1";
 
-    // Saved state before the game starts: items and coins as key=value pairs.
-    static string Data(params (string key, int value)[] prefs)
-    {
-        var data = Host.NewDataFolder();
-        EngineHost.DataFolder = data;
-        foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
-        PlayerPrefs.Save();
-        return data;
-    }
-
     static (string, int)[] FiveUnlocked(int coins) => new[] { ("Red Panda", 1), ("Koala", 1), ("Stripy Tube", 1), ("Coins", coins) };
 
     static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
@@ -25,7 +15,7 @@ public class AfterRunTests
     [Fact]
     public void GameOverRevealsTheDueOffersThenThePaneAndRestartReloadsTheCourse()
     {
-        var output = Host.Play(EndRun + "; click Restart; wait 3", Data(FiveUnlocked(150)));
+        var output = Host.Play(EndRun + "; click Restart; wait 3", Host.Prefs(FiveUnlocked(150)));
 
         var end = Host.After(output, "key D") + Host.After(output, "wait 1");
         Assert.Contains("[GameOverScreen] buttons: WatchAd [FREE COINS], FreeGift, LuckyDip [LUCKY DIP], Restart, Settings, Leaderboards, Share", end);
@@ -41,7 +31,7 @@ public class AfterRunTests
     [Fact]
     public void FinishedRewardedAdPaysFortyTheFirstTime()
     {
-        var click = Host.After(Host.Play(EndRun + "; click WatchAd", Data(FiveUnlocked(150))), "click WatchAd");
+        var click = Host.After(Host.Play(EndRun + "; click WatchAd", Host.Prefs(FiveUnlocked(150))), "click WatchAd");
         Assert.Contains("ad: shown rewardedVideo", click);
         Assert.Contains("WatchAd [40 <sprite=4> EARNED](unavailable)", click);
         Assert.Contains("coins=190", click);
@@ -51,7 +41,7 @@ public class AfterRunTests
     public void RateUsOpensTheStoreAndShareShowsTheRunsRecording()
     {
         // The first end screen offers the ad; declined, the next one offers rate-us.
-        var output = Host.Play(EndRun + "; click Restart; wait 3; " + EndRun + "; click RateUs; click Share", Data(FiveUnlocked(0)));
+        var output = Host.Play(EndRun + "; click Restart; wait 3; " + EndRun + "; click RateUs; click Share", Host.Prefs(FiveUnlocked(0)));
         Assert.Contains("url: market://details?id=com.ixsavia.panda", Host.After(output, "click RateUs"));
         Assert.Contains("share: distance=0", Host.After(output, "click Share"));
     }
@@ -84,7 +74,7 @@ public class AfterRunTests
     public void LuckyDipUnlocksPrizesAndPlayLoadsThePrize()
     {
         var output = Host.Play(EndRun + "; click LuckyDip; click Buy; wait 2; click Back; click LuckyDip; click Buy; wait 2; click Play; wait 3; where Koala Model",
-            Data(("Coins", 250)));
+            Host.Prefs(("Coins", 250)));
 
         Assert.Contains("150 <sprite=5>", Host.After(output, "click Buy"));
         var shown = Host.After(output, "wait 2");

@@ -14,15 +14,6 @@ public class GooglePlayTests
     static float Pos(int score) => (float)typeof(GameManager).GetMethod("GetPositionForScore", BindingFlags.NonPublic | BindingFlags.Instance)
         .Invoke(GameManager.Instance, new object[] { score });
 
-    static string Prefs(params (string key, int value)[] prefs)
-    {
-        var data = Host.NewDataFolder();
-        EngineHost.DataFolder = data;
-        foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
-        PlayerPrefs.Save();
-        return data;
-    }
-
     [Fact]
     public void SignInOpensFromMenuAndSettingsIsRememberedAndSignOutSwitchesThePanels()
     {
@@ -73,7 +64,7 @@ public class GooglePlayTests
     [Fact]
     public void MarkersShowTheBestSignedOutThenOnePerFriendsScoreWithTheOwnAsTopAndScrollWhileVisible()
     {
-        var data = Prefs(("LongestPaddle", 2));
+        var data = Host.Prefs(("LongestPaddle", 2));
         PlayGamesStandIn.AddFriend("f1", "Ann", Board, 30);
         PlayGamesStandIn.AddFriend("f2", "Cy", Board, 4);
         InProcess.Load(1, data);
@@ -107,7 +98,7 @@ public class GooglePlayTests
     [Fact]
     public void AchievementsFollowTheLifetimeTotalsOnlyWhileSignedIn()
     {
-        var data = Prefs(("TotalRuns", 4), ("PizzaConsumed", 12), ("TotalDistancePaddled", 1234), ("RocksHit", 3),
+        var data = Host.Prefs(("TotalRuns", 4), ("PizzaConsumed", 12), ("TotalDistancePaddled", 1234), ("RocksHit", 3),
             ("LongestPaddle", 1001), ("LuckyDipsUsed", 2), ("Red Panda", 1));
         const string Run = "click Start; key D; wait 2; click Restart; wait 4";
         var output = Host.Play(Run + "; click SignIn; click SignIn; click Achievements; " + Run + "; " + Run + "; click Achievements", data);

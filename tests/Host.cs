@@ -17,6 +17,16 @@ static class Host
         return dir;
     }
 
+    // A new data folder holding these saved prefs, written with the engine's own PlayerPrefs.
+    public static string Prefs(params (string key, int value)[] prefs)
+    {
+        var data = NewDataFolder();
+        UnityEngine.EngineHost.DataFolder = data;
+        foreach (var (key, value) in prefs) UnityEngine.PlayerPrefs.SetInt(key, value);
+        UnityEngine.PlayerPrefs.Save();
+        return data;
+    }
+
     public static string Play(string commands, string data = null, int seed = 1)
     {
         var info = new ProcessStartInfo("dotnet")

@@ -6,14 +6,7 @@ public class StartTests
     [Fact]
     public void StartBuildsTheCourseAndShowsSavedTotalsAndSignsInAgain()
     {
-        var data = Host.NewDataFolder();
-        EngineHost.DataFolder = data;
-        PlayerPrefs.SetInt("Coins", 7);
-        PlayerPrefs.SetInt("LongestPaddle", 42);
-        PlayerPrefs.SetInt("UserSignedIn", 1);
-        PlayerPrefs.Save();
-
-        var output = Host.Play("quit", data);
+        var output = Host.Play("quit", Host.Prefs(("Coins", 7), ("LongestPaddle", 42), ("UserSignedIn", 1)));
 
         Assert.Contains("signin: signed in as", output);
         Assert.Contains("sound: menu_music", output);

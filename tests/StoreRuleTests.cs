@@ -30,12 +30,7 @@ public class StoreRuleTests
     [Fact]
     public void PurchaseReachesTheStoreOnlyForKnownItemsNotYetPurchased()
     {
-        var data = Host.NewDataFolder();
-        EngineHost.DataFolder = data;
-        PlayerPrefs.SetInt("Koala", 1);
-        PlayerPrefs.SetInt("Grizzly", 2);
-        PlayerPrefs.Save();
-        InProcess.Load(1, data);
+        InProcess.Load(1, Host.Prefs(("Koala", 1), ("Grizzly", 2)));
         var inventory = InProcess.Find<InventoryManager>();
         InProcess.Printed.Clear();
 

@@ -8,13 +8,6 @@ public class StoreTests
 {
     const string Screen = "[CharacterSelectScreen] ";
 
-    static void Prefs(string data, params (string key, int value)[] prefs)
-    {
-        EngineHost.DataFolder = data;
-        foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
-        PlayerPrefs.Save();
-    }
-
     static bool Desaturated(Component element)
     {
         return element.GetComponentsInChildren<Renderer>(true).All(r => r.material.IsKeywordEnabled("DESATURATE"));
@@ -23,8 +16,7 @@ public class StoreTests
     [Fact]
     public void CharacterSelectBuysUnpaidAndPlaySavesThePickAndReloadsWithIt()
     {
-        var data = Host.NewDataFolder();
-        Prefs(data, ("Red Panda", 1));
+        var data = Host.Prefs(("Red Panda", 1));
 
         var output = Host.Play("click Characters; page characters 3; click BuyCharacter; page characters 1; page tubes 3; " +
                                "page tubes 0; click Play; wait 3; where Red Panda Model; click Characters; page characters 0; " +
@@ -84,9 +76,7 @@ public class StoreTests
     [Fact]
     public void InventoryUnlocksFromDataAndPrefsCountsAndCarriesTheInventoryString()
     {
-        var data = Host.NewDataFolder();
-        Prefs(data, ("Koala", 1), ("Gold Tube", 2));
-        InProcess.Load(1, data);
+        InProcess.Load(1, Host.Prefs(("Koala", 1), ("Gold Tube", 2)));
         var inventory = InProcess.Find<InventoryManager>();
         Assert.Equal("Panda,Koala,Classic Tube,Gold Tube", InventoryManager.GetInventoryString());
         Assert.Equal((2, 2), (InventoryManager.CharactersUnlocked(), InventoryManager.TubesUnlocked()));
@@ -97,7 +87,7 @@ public class StoreTests
         Assert.Equal(1, heard);
         Assert.Equal(3, InventoryManager.TubesUnlocked());
 
-        InProcess.Load(1, data);
+        InProcess.Load(1, InProcess.Data);
         Assert.True(InProcess.Find<InventoryManager>().IsItemUnlocked("Donut Tube"));
         InventoryManager.SetInventoryString("Grizzly,Stripy Tube,Nobody");
         Assert.Equal("Panda,Koala,Grizzly,Classic Tube,Stripy Tube,Donut Tube,Gold Tube", InventoryManager.GetInventoryString());
