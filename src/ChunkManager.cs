@@ -64,10 +64,10 @@ public class ChunkManager : MonoBehaviour
         // Requires the opening chunk to contain an "Objects/panda_start" child, or this throws.
         _playerTransform.position = newChunk.transform.Find("Objects/panda_start").position;
         AddActiveChunk(newChunk);
+        _chunksCompleted = 0;
         // The active list already holds the opening chunk here, so its "present" spots can roll
         // for coins.
         ConfigureNewChunk(ref newChunk);
-        _chunksCompleted = 0;
         // Two chunks are stacked above the opening one so three are active at a time.
         for (var i = 0; i < 2; ++i)
         {

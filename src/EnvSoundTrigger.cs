@@ -20,7 +20,7 @@ public class EnvSoundTrigger : MonoBehaviour {
 			float vol = Random.Range (volLowRange,volHighRange);
 			// The int overload excludes the upper bound, so the index stays within the array.
 			int clipIndex = Random.Range (0,_envSounds.Length);
-			source.PlayOneShot(_envSounds[clipIndex]);
+			source.PlayOneShot(_envSounds[clipIndex], vol);
 
 		}
 	

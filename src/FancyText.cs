@@ -34,6 +34,11 @@ public class FancyText : MonoBehaviour
         LocalizationManager.OnLocalizeEvent += OnLocalizeEvent;
     }
 
+    private void OnDestroy()
+    {
+        LocalizationManager.OnLocalizeEvent -= OnLocalizeEvent;
+    }
+
     private void OnEnable()
     {
         // Runs again on enable because language changes while disabled are missed.

@@ -52,7 +52,7 @@ public class GiftManager : MonoBehaviour
         
         if (nextGiftSecs > Minute)
         {
-            return (int)nextGiftSecs / Minute;
+            return (int)((nextGiftSecs + Minute - 1) / Minute);
         }
         else if (nextGiftSecs > 0)
         {

@@ -27,7 +27,7 @@ public class MainMenuScreen : MonoBehaviour
         }
     }
 
-    private void OnEnable()
+    private void Awake()
     {
         EventManager.AddListener("StartScreen", OnStartScreen);
         EventManager.AddListener("EndLevel", OnEndLevel);

@@ -92,23 +92,22 @@ public class PandaController : MonoBehaviour
             switch (Input.GetTouch(i).phase)
             {
                 case TouchPhase.Began:
-                    // Keyed by position in the touch list rather than finger id, so the key can
-                    // shift when other touches end.
-                    _touchOrigin[i] = Input.GetTouch(i).position;
+                    // Keyed by finger id, so the key stays with its finger when other touches end.
+                    _touchOrigin[Input.GetTouch(i).fingerId] = Input.GetTouch(i).position;
                     break;
                 case TouchPhase.Moved:
-                    if (_touchOrigin.ContainsKey(i))
+                    if (_touchOrigin.ContainsKey(Input.GetTouch(i).fingerId))
                     {
-                        if ((_touchOrigin[i] - Input.GetTouch(i).position).magnitude > 10f)
+                        if ((_touchOrigin[Input.GetTouch(i).fingerId] - Input.GetTouch(i).position).magnitude > 10f)
                         {
-                            _touchOrigin.Remove(i);
+                            _touchOrigin.Remove(Input.GetTouch(i).fingerId);
                         }
                     }
                     break;
                 case TouchPhase.Ended:
-                    if (_touchOrigin.ContainsKey(i))
+                    if (_touchOrigin.ContainsKey(Input.GetTouch(i).fingerId))
                     {
-                        if ((_touchOrigin[i] - Input.GetTouch(i).position).magnitude < 10f)
+                        if ((_touchOrigin[Input.GetTouch(i).fingerId] - Input.GetTouch(i).position).magnitude < 10f)
                         {
                             HandleTouch(Input.GetTouch(i).position, isPlaying);
                         }

@@ -17,6 +17,7 @@ public class Ripple : MonoBehaviour
 
 	void Awake()
 	{
+		_startTime = Time.time;
 		var particles = Instantiate(rippleParticlePrefab) as GameObject;
 		particles.transform.SetParent(transform, false);
 

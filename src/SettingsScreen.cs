@@ -17,6 +17,7 @@ public class SettingsScreen : MonoBehaviour
 
 	private Canvas _canvas;
 	private SoundManager _soundManager;
+	private int _buildNum;
 
 	void Awake()
 	{
@@ -42,6 +43,7 @@ public class SettingsScreen : MonoBehaviour
 		}
 
 		_versionString.text = string.Format("Version {0} ({1})", Application.version, buildNum);
+		_buildNum = buildNum;
 	}
 
 	void OnEnable()
@@ -73,7 +75,7 @@ public class SettingsScreen : MonoBehaviour
 	public void ContactUsClicked()
 	{
 		// BuildMailToLink percent-escapes the subject and body.
-		Application.OpenURL(BuildMailToLink("support@studio.example", "Paddle Panda Support", string.Format("Place your message here\n\nPlatform: Google Play\nVersion: {0}\nBuild: {1}", Application.version, Application.version)));
+		Application.OpenURL(BuildMailToLink("support@studio.example", "Paddle Panda Support", string.Format("Place your message here\n\nPlatform: Google Play\nVersion: {0}\nBuild: {1}", Application.version, _buildNum)));
 	}
 
 	private string BuildMailToLink(string emailAddress, string subject, string body)

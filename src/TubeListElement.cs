@@ -113,6 +113,7 @@ public class TubeListElement : MonoBehaviour
 		else
 		{
 			_zoomRoot.transform.localPosition = _initialLocalPosition;
+			_zoomRoot.transform.localRotation = _initialLocalRotation;
 			_zoomRoot.transform.localScale = _initialLocalScale;
 			this.enabled = false;
 		}

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using I2.Loc;
 using UnityEngine;
@@ -127,6 +129,10 @@ public class AfterRunTests
             Assert.True(amount._plainText.gameObject.activeSelf);
             Assert.Equal("120 <sprite=4>", amount._plainText.text);
             Assert.Equal("120 <sprite=4>", amount._fancyText.text);
+            Object.Destroy(amount.gameObject);
+            EngineHost.Frame(1f / 60f);
+            var handlers = (System.Delegate)typeof(LocalizationManager).GetField("OnLocalizeEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(amount, handlers.GetInvocationList().Select(h => h.Target));
         }
         finally
         {

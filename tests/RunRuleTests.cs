@@ -1,5 +1,5 @@
 // The rules a run rests on, reached inside the test process: the HUD's formats, the game manager's states, the
-// time bonus, the new-best check, the carrot's flight, and the panda parts (and WakeTrail, which no scene places).
+// course's reset, the time bonus, the new-best check, the carrot's flight, and the panda parts (and WakeTrail, which no scene places).
 using System.Collections.Generic;
 using System.Linq;
 using SELSALIO;
@@ -59,12 +59,33 @@ public class RunRuleTests
         EngineHost.Advance(1f);
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(left, TimeLeft);
-        gm.Unpause();
+        gm.BackButtonPressed();                                  // back in a pause resumes
         Assert.Equal(1f, Time.timeScale);
         gm.EndLevel();
         gm.Pause();                                              // dead
         Assert.Equal(new[] { "Pause", "Unpause" }, heard);
         Assert.False(gm.IsPaused);
+    }
+
+    [Fact]
+    public void ASecondGameManagerDestroysItselfAndLeavesTheFirst()
+    {
+        InProcess.Load();
+        var gm = GameManager.Instance;
+        new GameObject("Duplicate").AddComponent<GameManager>();
+        EngineHost.Frame(1f / 60f);
+        Assert.Same(gm, GameManager.Instance);
+    }
+
+    [Fact]
+    public void ARestartedCourseOpensWithTheOddsOfNoChunksCompleted()
+    {
+        InProcess.Load();
+        var chunks = InProcess.Find<ChunkManager>();
+        Inspector.Set(chunks, "_chunksCompleted", 6);            // a carrot spot stays empty from 4 on
+        chunks.ResetChunks();
+        var opening = Inspector.Get<GameObject>(chunks, "_chunk0").transform;
+        Assert.Equal(1, opening.Find("Objects/carrot_locked").childCount);
     }
 
     [Fact]

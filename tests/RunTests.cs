@@ -103,7 +103,8 @@ public class RunTests
     public void Job8_ANewBestRollsUpBeforeTheGameOverScreenAndTotalsAreSaved()
     {
         var data = Host.NewDataFolder();
-        var output = Host.Play("click Start; " + Up(8) + "; key D; wait 1; click Close; click Restart; wait 1; click Start; key D", data);
+        var output = Host.Play("click Start; " + Up(8) + "; key D; wait 1; click Close; click Restart; wait 1; click Start; key D; " +
+                               "click Restart; wait 1; click Start; " + Up(12) + "; key D", data);
         var best = Host.After(output, "key D");
         Assert.Contains("sound: new_top (SoundManager)", best);
         Assert.Contains("sound: time_up", best);
@@ -115,8 +116,9 @@ public class RunTests
         var noBest = Host.After(output, "key D", 2);
         Assert.Contains("[GameOverScreen]", noBest);
         Assert.DoesNotContain("new_top", noBest);
+        Assert.Single(Regex.Matches(Host.After(output, "key D", 3), "sound: new_top"));   // once for each new best
         EngineHost.DataFolder = data;
-        Assert.Equal(new[] { 2, 6, 6 }, new[] { "TotalRuns", "TotalDistancePaddled", "LongestPaddle" }.Select(k => PlayerPrefs.GetInt(k)));
+        Assert.Equal(new[] { 3, 6 + 8, 8 }, new[] { "TotalRuns", "TotalDistancePaddled", "LongestPaddle" }.Select(k => PlayerPrefs.GetInt(k)));
     }
 
     [Fact]

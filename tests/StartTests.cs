@@ -21,11 +21,14 @@ public class StartTests
     [Fact]
     public void EscapePressesTheNewestBackButtonElsePausesOrQuits()
     {
-        var output = Host.Play("click Characters; key Escape; click Start; key Escape; wait 1");
+        var output = Host.Play("click Characters; key Escape; click Start; key Escape; wait 1; click Unpause; wait 4; key D; wait 1; click Restart; key Escape");
         Assert.Contains("[CharacterSelectScreen]", Host.After(output, "click Characters"));
         Assert.DoesNotContain("[CharacterSelectScreen]", Host.After(output, "key Escape"));
         Assert.Contains("state: MainMenu", Host.After(output, "key Escape"));
         Assert.Contains("state: Paused", Host.After(output, "key Escape", 2));
+        var loading = Host.After(output, "key Escape", 3);                      // during the logo transition
+        Assert.Contains("state: Loading", loading);
+        Assert.DoesNotContain("error:", loading);
 
         Assert.Contains("\nquit", Host.After(Host.Play("key Escape; wait 1"), "key Escape"));
     }

@@ -97,9 +97,10 @@ public class StoreTests
     public void PickedListElementZoomsToItsAnchorAndTheOneLeftZoomsBack()
     {
         InProcess.Load();
+        var screen = InProcess.Find<CharacterSelectScreen>();
+        screen._selectedTubeAnchor.rotation = Quaternion.Euler(0f, 30f, 0f);
         Screens.Click("Characters");
         EngineHost.Advance(0.5f);
-        var screen = InProcess.Find<CharacterSelectScreen>();
         var panda = screen._characterList.content.GetChild(0).GetComponent<CharacterListElement>();
         Assert.Equal(screen._selectedCharacterAnchor.position, panda._zoomRoot.position);
         Assert.Equal(Vector3.one * 2f, panda._zoomRoot.localScale);
@@ -115,5 +116,10 @@ public class StoreTests
         Assert.Equal(Vector3.zero, panda._zoomRoot.localPosition);
         Assert.Equal(Vector3.one, panda._zoomRoot.localScale);
         Assert.False(panda.enabled);
+
+        var tube = screen._tubeList.content.GetChild(0).GetComponent<TubeListElement>();
+        Screens.Page("tubes", 1);
+        EngineHost.Advance(0.2f);
+        Assert.Equal(Quaternion.identity, tube._zoomRoot.localRotation);   // the tube's turn to the anchor is undone
     }
 }

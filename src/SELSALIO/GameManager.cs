@@ -55,11 +55,12 @@ namespace SELSALIO
 
         private void Awake()
         {
-            // The duplicate is destroyed, but Instance is still reassigned to it below.
+            // The duplicate is destroyed and skips the setup below.
             if (Instance != null)
             {
                 Debug.LogError("GameManager instance already exists in scene! Deleting newest gameobject");
                 Destroy(gameObject);
+                return;
             }
             Instance = this;
             currentState = GameState.MainMenu;
@@ -346,14 +347,16 @@ namespace SELSALIO
                 case GameState.Playing:
                     Pause();
                     break;
+                case GameState.Paused:
+                    Unpause();
+                    break;
                 case GameState.MainMenu:
                     Application.Quit();
                     break;
+                case GameState.Loading:
                 case GameState.Dead:
                     break;
                 default:
-                    // Pressing back while Loading or Paused throws, since those states have no
-                    // case.
                     throw new System.ArgumentOutOfRangeException();
             }
         }

@@ -44,7 +44,7 @@ namespace SELSALIO
             {
                 toIncrement -= GooglePlayGames.PlayGamesPlatform.Instance.GetAchievement(achievementId).CurrentSteps;
             }
-            catch { }
+            catch { return; }
             try
             {
                 if (toIncrement > 0)

@@ -17,10 +17,10 @@ namespace SELSALIO
         }
 
         /// <summary>
-        /// Listeners are added on enable but removed only on destroy, so each re-enable after
-        /// OnStartScreen adds them again.
+        /// Listeners are added once and removed on destroy, so the screen hears NewTop while
+        /// OnStartScreen has it deactivated.
         /// </summary>
-        void OnEnable()
+        void Awake()
         {
             EventManager.AddListener("NewTop", OnNewTop);
             EventManager.AddListener("StartScreen", OnStartScreen);

@@ -86,13 +86,13 @@ namespace GooglePlayGames
             if (callback != null) callback(ok);
         }
 
-        /// <summary>The achievement as the server holds it; null when signed out or when it has never been reported.</summary>
+        /// <summary>The achievement as the server holds it (no steps until one is reported); null while signed out, as nothing is loaded.</summary>
         public Achievement GetAchievement(string achievementId)
         {
             if (!SignedIn) return null;
             PlayGamesStandIn.AchievementState a;
-            if (!PlayGamesStandIn.Load().achievements.TryGetValue(achievementId, out a)) return null;
-            return new Achievement { CurrentSteps = a.currentSteps };
+            PlayGamesStandIn.Load().achievements.TryGetValue(achievementId, out a);
+            return new Achievement { CurrentSteps = a == null ? 0 : a.currentSteps };
         }
 
         public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)

@@ -17,6 +17,7 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position { get; set; }
+        public int fingerId { get; set; }
         public TouchPhase phase { get; set; }
     }
 
