@@ -27,6 +27,7 @@ namespace UnityEngine
         static readonly List<KeyCode> s_queuedKeys = new List<KeyCode>();
         static List<Touch> s_touches = new List<Touch>();
         static List<Touch> s_began = new List<Touch>();
+        static int s_fingers;
         static HashSet<KeyCode> s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>(), s_lastDown = new HashSet<KeyCode>();
 
         public static int touchCount { get { return s_touches.Count; } }
@@ -37,11 +38,11 @@ namespace UnityEngine
         internal static void QueueTouch(Vector2 position) { s_queuedTouches.Add(position); }
         internal static void QueueKey(KeyCode key) { s_queuedKeys.Add(key); }
 
-        // Last frame's new touches end now; queued ones begin. Last frame's keys come up; queued ones go down.
+        // Last frame's new touches end now; queued ones begin, each with a finger of its own. Last frame's keys come up; queued ones go down.
         internal static void BeginFrame()
         {
-            s_touches = s_began.Select(t => new Touch { position = t.position, phase = TouchPhase.Ended }).ToList();
-            s_began = s_queuedTouches.Select(p => new Touch { position = p, phase = TouchPhase.Began }).ToList();
+            s_touches = s_began.Select(t => new Touch { position = t.position, fingerId = t.fingerId, phase = TouchPhase.Ended }).ToList();
+            s_began = s_queuedTouches.Select(p => new Touch { position = p, fingerId = s_fingers++, phase = TouchPhase.Began }).ToList();
             s_touches.AddRange(s_began);
             s_queuedTouches.Clear();
             s_up = s_lastDown;
