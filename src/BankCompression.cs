@@ -21,7 +21,7 @@ public class BankCompression : MonoBehaviour
 		//configure standard layers
 		if (riverLayer.value == 0)
 		{
-			riverLayer = (LayerMask)1 << LayerMask.NameToLayer("RiverBank");
+			riverLayer = 1 << LayerMask.NameToLayer("RiverBank");
 		}
 	}
 

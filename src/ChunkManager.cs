@@ -44,7 +44,7 @@ public class ChunkManager : MonoBehaviour
         {
             foreach (GameObject chunk in _chunkList)
             {
-                var go = (GameObject)Instantiate(chunk);
+                var go = Instantiate(chunk);
                 go.transform.parent = transform;
                 _chunkPool.Add(go);
                 // Combine runs before SetActive(false), while the freshly instantiated chunk is
@@ -94,7 +94,7 @@ public class ChunkManager : MonoBehaviour
     {
         if (_rockPrefab)
         {
-            var rock = (GameObject)Instantiate(_rockPrefab);
+            var rock = Instantiate(_rockPrefab);
             rock.transform.position = t.position + new Vector3(1f, 1f);
             rock.transform.SetParent(t);
         }
@@ -106,7 +106,7 @@ public class ChunkManager : MonoBehaviour
         if (_presentPrefab != null)
         {
 
-            var carrot = (GameObject)Instantiate(_presentPrefab);
+            var carrot = Instantiate(_presentPrefab);
             carrot.transform.position = t.position + new Vector3(1f, 1f);
             carrot.transform.SetParent(t);
         }
@@ -160,7 +160,7 @@ public class ChunkManager : MonoBehaviour
                 case "carrot_locked":
                     // Falls by 25 points per chunk completed: 100% at 0 chunks, 50% at 2, 0% from
                     // 4 on. The float division keeps the steps fractional.
-                    var carrotChance = Mathf.Max(100 - _chunksCompleted / (float)4 * 100, 0);
+                    var carrotChance = Mathf.Max(100 - _chunksCompleted / 4f * 100, 0);
                     if (Random.Range(0, 100) < carrotChance)
                     {
                         AddCarrotAt(layer);

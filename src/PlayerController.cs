@@ -156,7 +156,7 @@ public class PlayerController : MonoBehaviour
 
 		_soundmanager.PlaySound("TUBE_POP_FLY1",1f,1f);
 
-		var gas = Instantiate(_gasEffect) as Transform;
+		var gas = Instantiate(_gasEffect);
 		gas.position = position;
 		gas.LookAt(transform.position, -Vector3.forward);
 		gas.Rotate(new Vector3(45f,0f,0f), Space.Self);
@@ -218,8 +218,8 @@ public class PlayerController : MonoBehaviour
 		int characterIndex = Mathf.Clamp(cManager.CurrentCharacterIndex, 0, cManager._characterData.Count - 1);
 		int tubeIndex = Mathf.Clamp(cManager.CurrentTubeIndex, 0, cManager._tubeData.Count - 1);
 
-		var characterModel = Instantiate(cManager._characterData[characterIndex].GameModel) as GameObject;
-		var tubeModel = Instantiate(cManager._tubeData[tubeIndex].GameModel) as GameObject;
+		var characterModel = Instantiate(cManager._characterData[characterIndex].GameModel);
+		var tubeModel = Instantiate(cManager._tubeData[tubeIndex].GameModel);
 		var mat = cManager._tubeData[tubeIndex].Material;
 
 		characterModel.transform.SetParent(_characterRoot, false);

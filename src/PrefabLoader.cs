@@ -28,7 +28,7 @@ public class PrefabLoader : MonoBehaviour
 			DestroyImmediate(_prefabInstance);
 		}
 		
-		_prefabInstance = Instantiate(_prefab) as GameObject;
+		_prefabInstance = Instantiate(_prefab);
 		_prefabInstance.transform.SetParent(transform, false);
 	}
 }

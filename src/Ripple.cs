@@ -18,7 +18,7 @@ public class Ripple : MonoBehaviour
 	void Awake()
 	{
 		_startTime = Time.time;
-		var particles = Instantiate(rippleParticlePrefab) as GameObject;
+		var particles = Instantiate(rippleParticlePrefab);
 		particles.transform.SetParent(transform, false);
 
 		var mainModule = particles.GetComponentInChildren<ParticleSystem>().main;
