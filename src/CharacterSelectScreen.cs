@@ -267,16 +267,16 @@ public class CharacterSelectScreen : MonoBehaviour
             Destroy(character.gameObject);
 
         // Load in our character list
-        foreach (CharacterData s_data in charManager._characterData)
+        foreach (CharacterData characterData in charManager._characterData)
         {
             var characterListObject = Instantiate(_characterTemplate);
             characterListObject.transform.SetParent(content, false);
-            characterListObject.name = s_data.Name;
+            characterListObject.name = characterData.Name;
 
             // Models take the screen's layer so the UI camera renders them.
             int layer = gameObject.layer;
 
-            var characterModel = Instantiate(s_data.GameModel);
+            var characterModel = Instantiate(characterData.GameModel);
             var characterRoot = characterListObject.GetComponent<CharacterListElement>()._zoomRoot;
             characterModel.transform.SetParent(characterRoot.transform, false);
 
@@ -285,10 +285,10 @@ public class CharacterSelectScreen : MonoBehaviour
             foreach (Transform child in characterListObject.GetComponentsInChildren<Transform>(true))
                 child.gameObject.layer = layer;
 
-            var spinnyRotate = characterListObject.GetComponent<CharacterListElement>();
-            spinnyRotate._characterModel = characterModel.transform;
+            var characterListElement = characterListObject.GetComponent<CharacterListElement>();
+            characterListElement._characterModel = characterModel.transform;
             
-            _characterModelList.Add(spinnyRotate);
+            _characterModelList.Add(characterListElement);
         }
 
         // Turn off visibility on the models
@@ -311,27 +311,27 @@ public class CharacterSelectScreen : MonoBehaviour
             Destroy(character.gameObject);
 
         // Load in our tube list
-        foreach (TubeData t_data in charManager._tubeData)
+        foreach (TubeData tubeData in charManager._tubeData)
         {
             var tubeListObject = Instantiate(_tubeTemplate);
             tubeListObject.transform.SetParent(content, false);
-            tubeListObject.name = t_data.Name;
+            tubeListObject.name = tubeData.Name;
 
             int layer = gameObject.layer;
             tubeListObject.layer = layer;
 
-            var tubeModel = Instantiate(t_data.GameModel);
+            var tubeModel = Instantiate(tubeData.GameModel);
             var tubeRoot = tubeListObject.GetComponent<TubeListElement>()._zoomRoot;
             tubeModel.transform.SetParent(tubeRoot.transform, false);
 
             foreach (Transform child in tubeListObject.GetComponentsInChildren<Transform>(true))
                 child.gameObject.layer = layer;
             
-            var spinnyRotate = tubeListObject.GetComponent<TubeListElement>();
-            spinnyRotate._toobModel = tubeModel.transform;
-            spinnyRotate.SetTubeMaterial(t_data.Material);
+            var tubeListElement = tubeListObject.GetComponent<TubeListElement>();
+            tubeListElement._toobModel = tubeModel.transform;
+            tubeListElement.SetTubeMaterial(tubeData.Material);
             
-            _tubeModelList.Add(spinnyRotate);
+            _tubeModelList.Add(tubeListElement);
         }
 
         // Turn off visibility on the models
@@ -397,17 +397,16 @@ public class CharacterSelectScreen : MonoBehaviour
     {
         InventoryManager inventoryManager = FindObjectOfType<InventoryManager>();
 
-        foreach (var TubeObject in _tubeModelList)
+        foreach (var tubeObject in _tubeModelList)
         {
-            // A true result here means the item is unlocked; the keyword is added for true and
-            // removed for false.
-            bool locked = inventoryManager.IsItemUnlocked(TubeObject.name);
+            // Locked items are drawn desaturated.
+            bool unlocked = inventoryManager.IsItemUnlocked(tubeObject.name);
 
             // renderer.material gives each renderer its own material instance, so keywords do not
             // affect other items sharing it.
-            foreach (var renderer in TubeObject.GetComponentsInChildren<Renderer>(true))
+            foreach (var renderer in tubeObject.GetComponentsInChildren<Renderer>(true))
             {
-                if (locked)
+                if (unlocked)
                     renderer.material.DisableKeyword("DESATURATE");
                 else
                     renderer.material.EnableKeyword("DESATURATE");
@@ -416,11 +415,11 @@ public class CharacterSelectScreen : MonoBehaviour
 
         foreach (var characterObject in _characterModelList)
         {
-            bool locked = inventoryManager.IsItemUnlocked(characterObject.name);
+            bool unlocked = inventoryManager.IsItemUnlocked(characterObject.name);
 
             foreach (var renderer in characterObject.GetComponentsInChildren<Renderer>(true))
             {
-                if (locked)
+                if (unlocked)
                     renderer.material.DisableKeyword("DESATURATE");
                 else
                     renderer.material.EnableKeyword("DESATURATE");

@@ -106,9 +106,9 @@ public class ChunkManager : MonoBehaviour
         if (_presentPrefab != null)
         {
 
-            var carrot = Instantiate(_presentPrefab);
-            carrot.transform.position = t.position + new Vector3(1f, 1f);
-            carrot.transform.SetParent(t);
+            var present = Instantiate(_presentPrefab);
+            present.transform.position = t.position + new Vector3(1f, 1f);
+            present.transform.SetParent(t);
         }
     }
 

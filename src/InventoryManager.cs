@@ -226,9 +226,9 @@ public class InventoryManager : MonoBehaviour {
         _iapManager.PurchaseItem(IapNameForItem(itemName));
     }
 
-    public string GetPriceForItem(string s)
+    public string GetPriceForItem(string itemName)
     {
-        return _iapManager.GetPrice(IapNameForItem(s));
+        return _iapManager.GetPrice(IapNameForItem(itemName));
     }
 
     private string IapNameForItem(string itemName)

@@ -11,7 +11,7 @@ public class PandaController : MonoBehaviour
     private Rigidbody2D _rigidbody;
     private Vector3 _startPosition;
 
-    private Vector3 _orentation = new Vector3(0f, 0f, 1f);
+    private Vector3 _orientation = new Vector3(0f, 0f, 1f);
 
     public AudioClip[] _tapSounds;        // Array of sounds for the panda to use as taps
     private AudioSource source;

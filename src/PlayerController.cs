@@ -18,7 +18,7 @@ public class PlayerController : MonoBehaviour
 	public float _touchForce = 300f;
 	private Rigidbody2D _rigidbody;
 
-	private Vector3 _orentation = new Vector3(0,0,1);
+	private Vector3 _orientation = new Vector3(0,0,1);
 	private Dictionary<int, Vector2> _touchOrigin = new Dictionary<int, Vector2>();
 
 	private Vector3 _startPosition;

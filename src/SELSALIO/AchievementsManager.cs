@@ -9,12 +9,12 @@ namespace SELSALIO
     /// </summary>
     public class AchievementsManager
     {
-        private static readonly AchievementsManager SInstance = new AchievementsManager();
+        private static readonly AchievementsManager _instance = new AchievementsManager();
         public static AchievementsManager Instance
         {
             get
             {
-                return SInstance;
+                return _instance;
             }
         }
 

@@ -12,11 +12,11 @@ namespace SELSALIO
         private const int CurrentVersion = 0;
         private GameData _gameData;
 
-        private static readonly GameDataManager SInstance = new GameDataManager();
+        private static readonly GameDataManager _instance = new GameDataManager();
 
         public static GameDataManager Instance
         {
-            get { return SInstance; }
+            get { return _instance; }
         }
 
         public void Init()

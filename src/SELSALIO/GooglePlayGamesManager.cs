@@ -8,13 +8,13 @@ namespace SELSALIO
 {
     public class GooglePlayGamesManager
     {
-        private static readonly GooglePlayGamesManager SInstance = new GooglePlayGamesManager();
+        private static readonly GooglePlayGamesManager _instance = new GooglePlayGamesManager();
         private bool _userAuthenticated = false;
         private bool _hasInitialised = false;
 
         private Texture2D _coverImage;
 
-        public static GooglePlayGamesManager Instance { get { return SInstance; } }
+        public static GooglePlayGamesManager Instance { get { return _instance; } }
 
         public void ReportScore(int score)
         {
