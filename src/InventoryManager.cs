@@ -217,7 +217,7 @@ public class InventoryManager : MonoBehaviour {
 
     public int ItemUnlockedCount()
     {
-        return _inventoryMap.Count(y => y.Value._unlocked == true);
+        return _inventoryMap.Count(y => y.Value._unlocked);
     }
 
     public void PurchaseItem(string itemName)
@@ -280,14 +280,12 @@ public class InventoryManager : MonoBehaviour {
     public static int CharactersUnlocked()
     {
         InventoryManager me = GameObject.FindObjectOfType<InventoryManager>();
-        var allRemaining = me._inventoryMap.Values.Count(item => item._iapName.Contains("char") && item._unlocked);
-        return allRemaining;
+        return me._inventoryMap.Values.Count(item => item._iapName.Contains("char") && item._unlocked);
     }
 
     public static int TubesUnlocked()
     {
         InventoryManager me = GameObject.FindObjectOfType<InventoryManager>();
-        var allRemaining = me._inventoryMap.Values.Count(item => item._iapName.Contains("tube") && item._unlocked);
-        return allRemaining;
+        return me._inventoryMap.Values.Count(item => item._iapName.Contains("tube") && item._unlocked);
     }
 }

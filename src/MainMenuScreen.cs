@@ -1,4 +1,3 @@
-// MainMenuScreen.cs
 using UnityEngine;
 using SELSALIO;
 

@@ -123,8 +123,7 @@ namespace SELSALIO
         {
             _gameData._inventory = InventoryManager.GetInventoryString();
             var data = JsonUtility.ToJson(_gameData);
-            var encodedData = System.Text.Encoding.UTF8.GetBytes(data);
-            return encodedData;
+            return System.Text.Encoding.UTF8.GetBytes(data);
         }
 
         public void LoadBinaryData(byte[] encodedData)

@@ -16,10 +16,9 @@ namespace SELSALIO
             int randomIndex = Random.Range (0, (characters._characterData.Count + characters._tubeData.Count));
             if (randomIndex < characters._characterData.Count) {
                 p.type = (int)Catapult.Prizes.Character;
-                int i = randomIndex;
-                p.index = i;
-                p.name = characters._characterData [i].Name;
-                p.IsWinnable = characters._characterData[i].IsWinnable;
+                p.index = randomIndex;
+                p.name = characters._characterData [randomIndex].Name;
+                p.IsWinnable = characters._characterData[randomIndex].IsWinnable;
             } else {
                 p.type = (int)Catapult.Prizes.Tube;
                 // Shifts into tube range, e.g. 5 characters and randomIndex 7 gives tube 2.

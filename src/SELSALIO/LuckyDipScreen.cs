@@ -79,8 +79,8 @@ namespace SELSALIO
 		{
 			CharacterManager characterManager = FindObjectOfType<CharacterManager>();
 
-			// Type 0 indexes _characterData. Any other type indexes _tubeData.
-			if (_lastPrize.type == 0)
+			// A character prize indexes _characterData. Any other type indexes _tubeData.
+			if (_lastPrize.type == (int)Catapult.Prizes.Character)
 			{
 				CharacterData prize = characterManager._characterData[_lastPrize.index];
 				GameObject o = GameObject.Instantiate(prize.GameModel);
@@ -96,10 +96,9 @@ namespace SELSALIO
 			{
 				TubeData prize = characterManager._tubeData[_lastPrize.index];
 				GameObject o = GameObject.Instantiate(prize.GameModel);
-				UnityEngine.Material m = prize.Material;
 				SetLayerRecursively(o, LayerMask.NameToLayer("UI"));
 				// Only the first Renderer found in the tube model gets the prize material.
-				o.GetComponentInChildren<Renderer>().material = m;
+				o.GetComponentInChildren<Renderer>().material = prize.Material;
 				o.transform.SetParent(prizeRoot, false);
 				if (_prizeName)
 				{
@@ -136,7 +135,7 @@ namespace SELSALIO
 		{
 			CharacterManager characterManager = FindObjectOfType<CharacterManager>();
 
-			if (_lastPrize.type == 0)
+			if (_lastPrize.type == (int)Catapult.Prizes.Character)
 			{
 				// The selection changes here but is not written with SaveCharacterSelection.
 				characterManager.CurrentCharacterIndex = _lastPrize.index;

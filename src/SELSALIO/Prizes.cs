@@ -1,7 +1,7 @@
 namespace Catapult
 {
     /// <summary>
-    /// Kinds of lucky dip prize; LuckyDipScreen reads type 0 as a character, any other as a tube.
+    /// Kinds of lucky dip prize; LuckyDipScreen reads any type but Character as a tube.
     /// </summary>
     public enum Prizes
     {
